@@ -1,0 +1,7 @@
+namespace GesWork
+{
+    public partial class logeo
+    {
+        protected global::System.Web.UI.WebControls.LoginView LoginView1;
+    }
+}
