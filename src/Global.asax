@@ -1,0 +1,1 @@
+<%@ Application Inherits="GesWork.Global" Language="C#" %>
