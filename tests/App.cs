@@ -38,6 +38,15 @@ public class App : IDisposable
 
     public Browser Browser() => new Browser(Url);
 
+    // A browser signed in as a new user, created on user/profile.aspx as a person does.
+    public Browser SignedIn(string user = null, string password = "secreto1")
+    {
+        var b = Browser();
+        b.Get("user/profile.aspx");
+        b.Post(new() { ["UserName"] = user ?? "u" + Guid.NewGuid().ToString("N")[..10], ["Password"] = password, ["ConfirmPassword"] = password }, "StepNextButtonButton");
+        return b;
+    }
+
     public void Dispose() => start.Kill(true);
 }
 
@@ -74,7 +83,7 @@ public class Browser
     public string Name(string id)
     {
         var m = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")\"");
-        return m.Success ? m.Groups[1].Value : throw new Exception("no field " + id + " in " + Page);
+        return m.Success ? m.Groups[1].Value : throw new Exception("no field " + id + " in " + Page + Html);
     }
 
     public Dictionary<string, string> Fields()
@@ -99,7 +108,7 @@ public class Browser
     }
 
     // Posts the page's form with the given fields (keyed by control ID), as if the button or link with
-    // ID 'button' were clicked (a submit or image button, or a __doPostBack link); null for a plain post.
+    // ID (or link text) 'button' were clicked (a submit or image button, or a __doPostBack link); null for a plain post.
     public string Post(Dictionary<string, string> values = null, string button = null, string target = null)
     {
         var f = Fields();
@@ -108,12 +117,14 @@ public class Browser
         {
             var tag = Regex.Match(Html, "<input[^>]*name=\"[^\"]*\\$" + button + "\"[^>]*>").Value;
             if (tag.Length == 0)
-                f["__EVENTTARGET"] = Regex.Match(Html, "__doPostBack\\(&#39;([^&]*\\$" + button + ")&#39;").Groups[1].Value;
+                f["__EVENTTARGET"] = Regex.Match(Html, "__doPostBack\\(&#39;([^&]*\\$" + button + ")&#39;|__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\">" + button + "<").Groups.Cast<Group>().Skip(1).First(g => g.Success).Value;
             else if (Attr(tag, "type") == "image") { f[Attr(tag, "name") + ".x"] = "1"; f[Attr(tag, "name") + ".y"] = "1"; }
             else f[Attr(tag, "name")] = Attr(tag, "value") ?? "";
         }
         if (target != null) f["__EVENTTARGET"] = Name(target);
-        var action = new Uri(Page, Attr(Regex.Match(Html, "<form[^>]*>").Value, "action"));
+        // A button or link with a PostBackUrl posts to that page, as the page's script does.
+        var cross = button == null ? null : Regex.Match(Html, "\\$" + Regex.Escape(button) + "&quot;,&quot;&quot;,&quot;([^&]*)&quot;");
+        var action = new Uri(Page, cross?.Success == true ? WebUtility.HtmlDecode(cross.Groups[1].Value) : Attr(Regex.Match(Html, "<form[^>]*>").Value, "action"));
         return Send(http.PostAsync(action, new FormUrlEncodedContent(f)).Result);
     }
 }
