@@ -22,7 +22,8 @@ namespace GesWork.maestros
                     FormView1.ChangeMode(FormViewMode.Insert);
                 }
 
-                fvAdress.DataBind();
+                if (!IsPostBack)
+                    fvAdress.DataBind();
                 if(fvAdress.DataItemCount == 0)
                 {
                     btnNewAddres.Visible = true;

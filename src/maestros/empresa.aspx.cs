@@ -18,7 +18,8 @@ namespace GesWork.maestros
                 FormView1.ChangeMode(FormViewMode.Insert);
             }
             //control de direcciones
-            fvAdress.DataBind();
+            if (!IsPostBack)
+                fvAdress.DataBind();
             if (fvAdress.DataItemCount == 0)
             {
                 btnNewAddres.Visible = true;
