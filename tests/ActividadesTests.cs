@@ -4,7 +4,7 @@ using Xunit;
 [Collection("app")]
 public class ActividadesTests(App app)
 {
-    static string Contact(Browser b, string name)
+    public static string Contact(Browser b, string name)
     {
         b.Get("maestros/contacto.aspx");
         b.Post(new() { ["NameTextBox"] = name }, "InsertButton");

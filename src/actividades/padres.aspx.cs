@@ -45,7 +45,7 @@ namespace GesWork.actividades
         {
             ArrayList hijos = new ArrayList();
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["gesworkConnectionString"].ConnectionString);
-            SqlDataAdapter da = new SqlDataAdapter("Select id, subject, idtouser FROM Activity where idtouser = @idPadre", conn);
+            SqlDataAdapter da = new SqlDataAdapter("Select id, subject, ACC_IDParentActivity FROM Activity where ACC_IDParentActivity = @idPadre", conn);
             da.SelectCommand.Parameters.AddWithValue("@idPadre", (object)idPadre ?? DBNull.Value);
             DataSet ds = new DataSet();
             da.Fill(ds,"Activity");
@@ -55,7 +55,7 @@ namespace GesWork.actividades
                 List<string> fila = new List<string>();
                 fila.Add(registro["id"].ToString());
                 fila.Add(registro["subject"].ToString());
-                fila.Add(registro["idtouser"].ToString());
+                fila.Add(registro["ACC_IDParentActivity"].ToString());
 
                 hijos.Add(fila);
             }
@@ -264,7 +264,7 @@ namespace GesWork.actividades
             {
                 if (ocNode.NodeID == (idPadre))
                     nodopadre = ocNode;
-                if (ocNode.NodeID == (nodoName))
+                if (ocNode.NodeID == (nodoID))
                     hijo = ocNode;
             }
             // Le pongo la hija al padre, si no, no arrastra el padre...
