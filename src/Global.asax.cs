@@ -26,6 +26,7 @@ namespace GesWork
             Exception exc = Server.GetLastError().GetBaseException();
 
             Response.Write(HttpUtility.HtmlEncode(exc.Message));
+            Server.ClearError();
         }
 
         protected void Session_End(object sender, EventArgs e)

@@ -30,7 +30,7 @@ public class MaestrosTests(App app)
         var b = app.SignedIn();
         b.Get("maestros/producto.aspx");
         b.Post(new() { ["NameTextBox"] = "" }, "InsertButton");
-        Assert.Contains("Cannot insert the value NULL into column &#39;Name&#39;", b.Html);
+        Assert.StartsWith("Cannot insert the value NULL into column &#39;Name&#39;, table &#39;Product&#39;", b.Html);
     }
 
     // Adds an address through btnNewAddres on the page at 'url' and checks it shows and hides the button.
