@@ -36,7 +36,7 @@ static class Program
                 {
                     foreach (var b in Regex.Split(File.ReadAllText(schema), @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                         foreach (var s in Sql.Statements(b))
-                            if (!Sql.IsSet(cur = s)) Sql.Exec(db, s);
+                            Sql.Exec(db, cur = s);
                 }
                 catch (Exception e)
                 {
@@ -66,15 +66,12 @@ static class Sql
     const RegexOptions I = RegexOptions.IgnoreCase | RegexOptions.Singleline;
     static readonly (string, string)[] Rules =
     {
-        (@"(\[dbo\]|\bdbo)\.", ""),
         (@"\bconvert\s*\(\s*n?varchar\s*(\(\s*\d+\s*\))?\s*,\s*([^,]+?)\s*,\s*103\s*\)", "strftime('%d/%m/%Y',$2)"),
         (@"\+", "||"),
         (@"(\[int\]|\bint\b)\s+identity\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+(not\s+null|null|primary\s+key(\s+(non)?clustered)?))*", "INTEGER PRIMARY KEY AUTOINCREMENT"),
         (@"\bscope_identity\s*\(\s*\)|@@identity\b", "last_insert_rowid()"),
         (@"\bgetdate\s*\(\s*\)", "strftime('%Y-%m-%d %H:%M:%f','now','localtime')"),
         (@"\bisnull\s*\(", "ifnull("),
-        (@"\(\s*max\s*\)", ""),
-        (@"\s(SET\s+FMTONLY\s+OFF)", ";$1"), // SqlClient appends it to FillSchema queries without ';'
     };
 
     public static List<string> Statements(string text)
@@ -111,8 +108,6 @@ static class Sql
             if (t.Length > 0) res.Add(t);
         }
     }
-
-    public static bool IsSet(string s) => Regex.IsMatch(s, @"^\s*(SET\s+(?!@)|USE\s)", I);
 
     public static void Exec(SqliteConnection db, string sql)
     {

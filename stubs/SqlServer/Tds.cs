@@ -71,14 +71,11 @@ class R(byte[] b)
 
 static class Tds
 {
-    public const int I4 = 0, I8 = 1, Bit = 2, Flt = 3, Dt = 4, Gd = 5, Str = 6, Bin = 7;
+    public const int I4 = 0, I8 = 1, Bit = 2, Flt = 3, Dt = 4, Gd = 5, Str = 6;
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     static readonly byte[] Coll = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     static readonly DateTime Epoch = new(1900, 1, 1);
-    static readonly string[] DtFmts = { "yyyy-MM-dd HH:mm:ss.FFFFFFF", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd",
-        "yyyy-MM-ddTHH:mm:ss.FFFFFFF", "yyyy-MM-ddTHH:mm:ss", "dd/MM/yyyy", "dd/MM/yyyy H:mm:ss", "dd/MM/yyyy H:mm" };
-    static readonly Dictionary<int, int> Fixed = new()
-    { [0x1F] = 0, [0x30] = 1, [0x32] = 1, [0x34] = 2, [0x38] = 4, [0x7F] = 8, [0x3B] = 4, [0x3E] = 8, [0x3A] = 4, [0x3D] = 8, [0x7A] = 4, [0x3C] = 8 };
+    static readonly string[] DtFmts = { "yyyy-MM-dd HH:mm:ss.FFFFFFF", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" };
 
     public static string Fmt(DateTime d) => d.ToString("yyyy-MM-dd HH:mm:ss.fff", Inv);
 
@@ -92,8 +89,7 @@ static class Tds
             case Flt: w.B(0x6D).B(8); break;
             case Dt: w.B(0x6F).B(8); break;
             case Gd: w.B(0x24).B(16); break;
-            case Str: w.B(0xE7).U16(plp ? 0xFFFF : 8000).Raw(Coll); break;
-            default: w.B(0xA5).U16(plp ? 0xFFFF : 8000); break;
+            default: w.B(0xE7).U16(plp ? 0xFFFF : 8000).Raw(Coll); break;
         }
     }
 
@@ -114,7 +110,7 @@ static class Tds
                 w.B(8).I32((d.Date - Epoch).Days).I32(t);
                 return;
         }
-        var b = v == null ? null : k == Str ? Encoding.Unicode.GetBytes((string)v) : (byte[])v;
+        var b = v == null ? null : Encoding.Unicode.GetBytes((string)v);
         if (!plp) w.U16(b?.Length ?? 0xFFFF).Raw(b ?? []);
         else if (b == null) w.I64(-1);
         else { w.I64(b.Length); if (b.Length > 0) w.I32(b.Length).Raw(b); w.I32(0); }
@@ -133,8 +129,7 @@ static class Tds
                 case Flt: return Convert.ToDouble(v, Inv);
                 case Dt: return v is DateTime ? v : DateTime.ParseExact(v.ToString().Trim(), DtFmts, Inv, DateTimeStyles.None);
                 case Gd: return v is byte[] g && g.Length == 16 ? new Guid(g) : Guid.Parse(v.ToString());
-                case Str: return v is string ? v : v is byte[] x ? Convert.ToHexString(x) : Convert.ToString(v, Inv);
-                default: return v as byte[] ?? Encoding.UTF8.GetBytes(v.ToString());
+                default: return Convert.ToString(v, Inv);
             }
         }
         catch (Exception) { return null; }
@@ -148,96 +143,45 @@ static class Tds
         if (d is "" or "integer" or "real" or "text" or "blob")
         {
             var f = vals.FirstOrDefault();
-            k = f is long ? I4 : f is double ? Flt : f is byte[] ? Bin : Str;
+            k = f is long ? I4 : f is double ? Flt : Str;
         }
         else k = d.Contains("bigint") ? I8 : d.Contains("int") ? I4 : d.Contains("bit") ? Bit : d.Contains("date") ? Dt
-            : d.Contains("uniqueidentifier") ? Gd : Regex.IsMatch(d, "float|real|dec|num|money|double") ? Flt
-            : Regex.IsMatch(d, "binary|image|blob") ? Bin : Str;
+            : d.Contains("uniqueidentifier") ? Gd : Regex.IsMatch(d, "float|real") ? Flt : Str;
         if (k == I4 && vals.Any(v => v is long l && (l > int.MaxValue || l < int.MinValue))) k = I8;
-        bool plp = k == Str && vals.Any(v => v is string s && s.Length > 4000) || k == Bin && vals.Any(v => v is byte[] b && b.Length > 8000);
+        bool plp = k == Str && vals.Any(v => v is string s && s.Length > 4000);
         return new Col(name, k, plp);
     }
 
+    // Parameters of the types that Mono's SqlClient sends for int, long, bool, double, DateTime, Guid and string.
     public static Prm Param(R r)
     {
         var p = new Prm { Raw = r.Str(r.U8()) };
         p.Name = p.Raw.TrimStart('@');
         p.Out = (r.U8() & 1) != 0;
-        int t = r.U8(), ml = 0, sc = 0;
+        int t = r.U8(), ml;
         byte[] d;
-        if (Fixed.TryGetValue(t, out int fl)) d = t == 0x1F ? null : r.Take(fl);
-        else switch (t)
+        switch (t)
         {
-            case 0x28: d = r.BLen(); break;
-            case 0x29: case 0x2A: case 0x2B: sc = r.U8(); d = r.BLen(); break;
-            case 0x6A: case 0x6C: r.U8(); r.U8(); sc = r.U8(); d = r.BLen(); break;
-            case 0x24: case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: ml = r.U8(); d = r.BLen(); break;
-            case 0xA5: case 0xAD: case 0xA7: case 0xAF: case 0xE7: case 0xEF:
+            case 0x24: case 0x26: case 0x68: case 0x6D: case 0x6F: ml = r.U8(); d = r.BLen(); break;
+            case 0xE7: case 0xEF:
                 ml = r.U16();
-                if (t is 0xA7 or 0xAF or 0xE7 or 0xEF) r.p += 5;
+                r.p += 5;
                 d = ml == 0xFFFF ? r.Plp() : r.ULen();
-                break;
-            case 0x22: case 0x23: case 0x63:
-                r.I32();
-                if (t != 0x22) r.p += 5;
-                int l = r.I32();
-                d = l < 0 ? null : r.Take(l);
                 break;
             default: throw new TdsError(8016, $"Unsupported parameter type 0x{t:X2} for '{p.Raw}'.");
         }
-        p.K = t switch
+        p.K = t switch { 0x26 => ml == 8 ? I8 : I4, 0x68 => Bit, 0x6D => Flt, 0x6F => Dt, 0x24 => Gd, _ => Str };
+        p.V = d == null ? null : t switch
         {
-            0x30 or 0x34 or 0x38 => I4, 0x7F => I8, 0x26 => ml == 8 ? I8 : I4, 0x32 or 0x68 => Bit,
-            0x3B or 0x3E or 0x6D or 0x3C or 0x7A or 0x6E or 0x6A or 0x6C => Flt,
-            0x3A or 0x3D or 0x6F or 0x28 or 0x2A or 0x2B => Dt, 0x24 => Gd, 0xA5 or 0xAD or 0x22 => Bin, _ => Str
+            0x26 => d.Length == 1 ? d[0] : d.Length == 2 ? BitConverter.ToInt16(d) : d.Length == 4 ? BitConverter.ToInt32(d) : BitConverter.ToInt64(d),
+            0x68 => d[0] != 0 ? 1L : 0L,
+            0x6D => d.Length == 4 ? BitConverter.ToSingle(d) : BitConverter.ToDouble(d),
+            0x6F => Fmt(d.Length == 4 ? Epoch.AddDays(BitConverter.ToUInt16(d)).AddMinutes(BitConverter.ToUInt16(d, 2))
+                : Epoch.AddDays(BitConverter.ToInt32(d)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(d, 4) * 10 / 3.0))),
+            0x24 => new Guid(d).ToString(),
+            _ => Encoding.Unicode.GetString(d)
         };
-        p.V = d == null ? null : Decode(t, d, sc);
         return p;
-    }
-
-    // Parameter bytes -> value in SQLite storage form (long, double, text, blob).
-    static object Decode(int t, byte[] d, int sc)
-    {
-        switch (t)
-        {
-            case 0x30: case 0x34: case 0x38: case 0x7F: case 0x26:
-                return d.Length == 1 ? d[0] : d.Length == 2 ? BitConverter.ToInt16(d) : d.Length == 4 ? BitConverter.ToInt32(d) : BitConverter.ToInt64(d);
-            case 0x32: case 0x68: return d[0] != 0 ? 1L : 0L;
-            case 0x3B: case 0x3E: case 0x6D: return d.Length == 4 ? BitConverter.ToSingle(d) : BitConverter.ToDouble(d);
-            case 0x3C: case 0x7A: case 0x6E:
-                return (d.Length == 4 ? BitConverter.ToInt32(d) : (long)BitConverter.ToInt32(d) << 32 | BitConverter.ToUInt32(d, 4)) / 10000.0;
-            case 0x3A: case 0x3D: case 0x6F:
-                return Fmt(d.Length == 4 ? Epoch.AddDays(BitConverter.ToUInt16(d)).AddMinutes(BitConverter.ToUInt16(d, 2))
-                    : Epoch.AddDays(BitConverter.ToInt32(d)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(d, 4) * 10 / 3.0)));
-            case 0x24: return new Guid(d).ToString();
-            case 0x6A: case 0x6C:
-                return (double)new decimal(BitConverter.ToInt32(d, 1), d.Length > 5 ? BitConverter.ToInt32(d, 5) : 0,
-                    d.Length > 9 ? BitConverter.ToInt32(d, 9) : 0, d[0] == 0, (byte)sc);
-            case 0x28: return Fmt(Day(d, 0));
-            case 0x29: return new TimeSpan(Time(d, d.Length, sc)).ToString(@"hh\:mm\:ss\.fff");
-            case 0x2A: case 0x2B:
-                int tl = d.Length - (t == 0x2B ? 5 : 3);
-                var dt = Day(d, tl).AddTicks(Time(d, tl, sc));
-                return Fmt(t == 0x2B ? dt.AddMinutes(BitConverter.ToInt16(d, tl + 3)) : dt);
-            case 0xE7: case 0xEF: case 0x63: return Dmy(Encoding.Unicode.GetString(d));
-            case 0xA7: case 0xAF: case 0x23: return Dmy(Encoding.Latin1.GetString(d));
-            default: return d;
-        }
-    }
-
-    // untyped 'dd/MM/yyyy[ HH:mm[:ss]]' text (e.g. a TextBox value) is stored like a datetime, as SQL Server (dmy) would
-    static string Dmy(string s) =>
-        Regex.IsMatch(s, @"^\d{1,2}/\d{1,2}/\d{4}( \d{1,2}:\d\d(:\d\d)?)?$") && DateTime.TryParseExact(s, ["d/M/yyyy", "d/M/yyyy H:mm", "d/M/yyyy H:mm:ss"],
-            Inv, DateTimeStyles.None, out var d) ? Fmt(d) : s;
-
-    static DateTime Day(byte[] d, int o) => DateTime.MinValue.AddDays(d[o] | d[o + 1] << 8 | d[o + 2] << 16);
-
-    static long Time(byte[] d, int len, int sc)
-    {
-        long v = 0;
-        for (int i = 0; i < len; i++) v |= (long)d[i] << 8 * i;
-        for (; sc < 7; sc++) v *= 10;
-        return v;
     }
 }
 
@@ -248,8 +192,6 @@ class Session(TcpClient tcp)
     readonly SqliteConnection db = Program.Open();
     W w;
     byte pkt;
-    bool inTx;
-    long txId;
     string cur;
 
     public void Run()
@@ -260,11 +202,11 @@ class Session(TcpClient tcp)
             {
                 var h = new byte[8];
                 var ms = new MemoryStream();
-                int type = -1, st = 0;
+                int type = -1;
                 do
                 {
                     s.ReadExactly(h);
-                    if (type < 0) (type, st) = (h[0], h[1]);
+                    if (type < 0) type = h[0];
                     var body = new byte[(h[2] << 8 | h[3]) - 8];
                     s.ReadExactly(body);
                     ms.Write(body);
@@ -273,14 +215,12 @@ class Session(TcpClient tcp)
                 w = new W();
                 try
                 {
-                    if ((st & 0x18) != 0 && inTx) { Exec("ROLLBACK", null); inTx = false; } // connection reset
                     switch (type)
                     {
                         case 0x12: Prelogin(r); break;
                         case 0x10: Login(); break;
                         case 0x01: r.SkipHeaders(); Batch(r.Str((r.b.Length - r.p) / 2)); break;
                         case 0x03: r.SkipHeaders(); Rpc(r); break;
-                        case 0x0E: r.SkipHeaders(); Tm(r.U16()); break;
                         case 0x06: w.Done(0xFD, 0x20, 0, 0); break;
                         default: throw new TdsError(50000, $"Unsupported TDS message type {type}.");
                     }
@@ -341,24 +281,6 @@ class Session(TcpClient tcp)
         w.Done(0xFD, 0, 0, 0);
     }
 
-    void Tm(int req)
-    {
-        byte[] id = [8, .. BitConverter.GetBytes(txId)];
-        if (req == 5)
-        {
-            if (!inTx) Exec("BEGIN", null);
-            inTx = true;
-            w.Env(8, [8, .. BitConverter.GetBytes(++txId)], [0]);
-        }
-        else if (req is 7 or 8)
-        {
-            if (inTx) Exec(req == 7 ? "COMMIT" : "ROLLBACK", null);
-            inTx = false;
-            w.Env(req == 7 ? 9 : 10, [0], id);
-        }
-        w.Done(0xFD, 0, 0, 0);
-    }
-
     void Batch(string text)
     {
         var sts = Sql.Statements(text);
@@ -370,7 +292,7 @@ class Session(TcpClient tcp)
     {
         int n = r.U16();
         string name = n == 0xFFFF ? (r.U16() == 10 ? "sp_executesql" : "?") : r.Str(n);
-        name = Regex.Replace(name.Replace("[", "").Replace("]", ""), @"^dbo\.", "", RegexOptions.IgnoreCase);
+        name = Regex.Replace(name, @"^(\[?dbo\]?\.)?\[?|\]$", "");
         r.U16();
         var ps = new List<Prm>();
         while (!r.End && r.b[r.p] < 0x80) ps.Add(Tds.Param(r));
@@ -392,14 +314,6 @@ class Session(TcpClient tcp)
     void Stmt(string st, Dictionary<string, object> P, int tok)
     {
         cur = st;
-        if (Sql.IsSet(st)) { w.Done(tok, 1, 0, 0); return; }
-        var m = Regex.Match(st, @"^\s*(?:SELECT|SET)\s+@(\w+)\s*=\s*(.+)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-        if (m.Success && P != null)
-        {
-            P[m.Groups[1].Value] = Scalar("SELECT " + m.Groups[2].Value, P);
-            w.Done(tok, 1, 0, 0);
-            return;
-        }
         using var c = Cmd(st, P);
         using var rd = c.ExecuteReader();
         if (rd.FieldCount > 0) { Rows(rd, tok); return; }
