@@ -67,12 +67,12 @@ namespace GesWork.maestros {
                     cmbIDToUser.DataSourceID = "dsContactIns";
                 }
 
-                Response.Write("<br>OWNER: " + dsActividades.InsertParameters["owner"].DefaultValue);
-                Response.Write("<br>OwnerByType: " + dsActividades.InsertParameters["OwnerByType"].DefaultValue);
-                Response.Write("<br>IDToUser: " + dsActividades.InsertParameters["IDToUser"].DefaultValue);
-                Response.Write("<br>Subject: " + dsActividades.InsertParameters["Subject"].DefaultValue);
-                Response.Write("<br>MSG_Text: " + dsActividades.InsertParameters["MSG_Text"].DefaultValue);
-                Response.Write("<br>StartDate: " + dsActividades.InsertParameters["StartDate"].DefaultValue);
+                Trace.Write("OWNER: " + dsActividades.InsertParameters["owner"].DefaultValue);
+                Trace.Write("OwnerByType: " + dsActividades.InsertParameters["OwnerByType"].DefaultValue);
+                Trace.Write("IDToUser: " + dsActividades.InsertParameters["IDToUser"].DefaultValue);
+                Trace.Write("Subject: " + dsActividades.InsertParameters["Subject"].DefaultValue);
+                Trace.Write("MSG_Text: " + dsActividades.InsertParameters["MSG_Text"].DefaultValue);
+                Trace.Write("StartDate: " + dsActividades.InsertParameters["StartDate"].DefaultValue);
 
                 cmbIDToUser.DataBind();
             } catch (Exception e1) {
@@ -99,6 +99,7 @@ namespace GesWork.maestros {
                 dsActividades.Delete();
             } catch (Exception e1) {
                 Response.Write(e1.Message);
+                return;
             }
             Response.Redirect("activas.aspx");
         }

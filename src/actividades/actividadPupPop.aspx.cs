@@ -91,12 +91,12 @@ namespace GesWork.actividades
                 {
                     ctrIDToUser.DataSourceID = "dsContactIns";
                 }
-                Response.Write("<br>OWNER: " +  dsActividades.InsertParameters["owner"].DefaultValue);
-                Response.Write("<br>OwnerByType: " + dsActividades.InsertParameters["OwnerByType"].DefaultValue);
-                Response.Write("<br>IDToUser: " + dsActividades.InsertParameters["IDToUser"].DefaultValue);
-                Response.Write("<br>Subject: " + dsActividades.InsertParameters["Subject"].DefaultValue);
-                Response.Write("<br>MSG_Text: " + dsActividades.InsertParameters["MSG_Text"].DefaultValue);
-                Response.Write("<br>StartDate: " + dsActividades.InsertParameters["StartDate"].DefaultValue);
+                Trace.Write("OWNER: " +  dsActividades.InsertParameters["owner"].DefaultValue);
+                Trace.Write("OwnerByType: " + dsActividades.InsertParameters["OwnerByType"].DefaultValue);
+                Trace.Write("IDToUser: " + dsActividades.InsertParameters["IDToUser"].DefaultValue);
+                Trace.Write("Subject: " + dsActividades.InsertParameters["Subject"].DefaultValue);
+                Trace.Write("MSG_Text: " + dsActividades.InsertParameters["MSG_Text"].DefaultValue);
+                Trace.Write("StartDate: " + dsActividades.InsertParameters["StartDate"].DefaultValue);
 
                 ctrIDToUser.DataBind();
             }
@@ -130,6 +130,7 @@ namespace GesWork.actividades
             catch (Exception ex)
             {
                 Response.Write(ex.Message);
+                return;
             }
             Response.Redirect("activas.aspx");
         }
