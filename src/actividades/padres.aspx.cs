@@ -27,12 +27,11 @@ namespace GesWork.actividades
         protected void Page_Load(object sender, EventArgs e)
         {
             string id = Request.QueryString["id"];
-            string padre = id;
 
             if (!Page.IsPostBack && id != null)
             {
-                crearNodoPadre(getNameByID(padre),padre);
-                getHijos(padre);
+                crearNodoPadre(getNameByID(id),id);
+                getHijos(id);
             }
         }
 
@@ -98,7 +97,7 @@ namespace GesWork.actividades
 
             if (info == "eliminar")
             {
-                nodoDoubleClick = (string)((string)this.Session["NodoDoubleClick"]);
+                nodoDoubleClick = (string)Session["NodoDoubleClick"];
 
                 eliminarNodo(nodoDoubleClick);
             }
@@ -107,15 +106,14 @@ namespace GesWork.actividades
                 if (info != "-1")
                 {            
                     int nuevaposicion = Convert.ToInt32(info);
-                    nodoDoubleClick = (string)((string)this.Session["NodoDoubleClick"]);
+                    nodoDoubleClick = (string)Session["NodoDoubleClick"];
 
                     DiagramNode nodo = null;
                     foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                     {
-                        DiagramNode ocNode2 = (DiagramNode)ocNode;
-                        if (ocNode2.ChildOfIds.Count == 0)
+                        if (ocNode.ChildOfIds.Count == 0)
                         {
-                            nodo = ocNode2;
+                            nodo = ocNode;
                         }
                     }
 
@@ -130,12 +128,11 @@ namespace GesWork.actividades
                             {
                                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                                 {
-                                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                                    if (ocNode2.NodeID == nodo.ParentOfIds[0])
+                                    if (ocNode.NodeID == nodo.ParentOfIds[0])
                                     {
-                                        nodo = ocNode2;
+                                        nodo = ocNode;
                                         cont++;
-                                        if (ocNode2.NodeID == nodoDoubleClick)
+                                        if (ocNode.NodeID == nodoDoubleClick)
                                         {
                                             paramos = true;
                                         }
@@ -156,7 +153,7 @@ namespace GesWork.actividades
 
             if (nombre != "-1")
             {
-                nodoDoubleClick = (string)((string)this.Session["NodoDoubleClick"]);
+                nodoDoubleClick = (string)Session["NodoDoubleClick"];
                 CambiarNombreCuaderno(nombre, nodoDoubleClick);
             }
         }
@@ -188,30 +185,28 @@ namespace GesWork.actividades
 
         protected void NodoDoubleClick(object o, NodeDetailsEventArgs e)
         {
-            NodeDetailsEventArgs nodeClickEA = e;
             bool hipo = true;
             if (hipo)
             {
                 salvarDiagramaASession();
-                nodeClickEA.ModalDialogueHeight = (Unit)((hipo) ? 635 : 435);
-                nodeClickEA.ModalDialogueWidth = (Unit)725;
-                nodeClickEA.ModalDialogueHtmlToDisplay 
-                    = "actividadPupPop.aspx?id=" + nodeClickEA.NodeID + ((hipo) ? "" : "&menuTypeView=true");
+                e.ModalDialogueHeight = hipo ? 635 : 435;
+                e.ModalDialogueWidth = 725;
+                e.ModalDialogueHtmlToDisplay 
+                    = "actividadPupPop.aspx?id=" + e.NodeID + (hipo ? "" : "&menuTypeView=true");
             }
-            Session["NodoDoubleClick"] = nodeClickEA.NodeID;
+            Session["NodoDoubleClick"] = e.NodeID;
         }
 
         protected void NodoReposicionado(object o, NodeRepositionEventArgs e)
         {
-            NodeRepositionEventArgs nodeRepositionEA = e;
             // Set the X and Y position properties of a
             //  DiagramNode object to the repositioned ones
             foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
             {
-                if (ocNode.NodeID == nodeRepositionEA.NodeName)
+                if (ocNode.NodeID == e.NodeName)
                 {
-                    ocNode.XPos = nodeRepositionEA.X;
-                    ocNode.YPos = nodeRepositionEA.Y;
+                    ocNode.XPos = e.X;
+                    ocNode.YPos = e.Y;
                 }
             }
         }
@@ -246,7 +241,7 @@ namespace GesWork.actividades
             // Buscamos el nodopadre
             foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
             {
-                if (ocNode.NodeID == (idPadre))
+                if (ocNode.NodeID == idPadre)
                 {
                     padre = ocNode;
                     break;
@@ -262,9 +257,9 @@ namespace GesWork.actividades
 
             foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
             {
-                if (ocNode.NodeID == (idPadre))
+                if (ocNode.NodeID == idPadre)
                     nodopadre = ocNode;
-                if (ocNode.NodeID == (nodoID))
+                if (ocNode.NodeID == nodoID)
                     hijo = ocNode;
             }
             // Le pongo la hija al padre, si no, no arrastra el padre...
@@ -352,25 +347,23 @@ namespace GesWork.actividades
             {
                 if (ocNode.ParentOfIds.Count > 0)
                 {
-                    if (ocNode.NodeID == (idNodo))
+                    if (ocNode.NodeID == idNodo)
                     {
                         DiagramNode padre = null;
                         DiagramNode nodo = null;
                         DiagramNode hijo = null;
 
-                        foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                        foreach (DiagramNode hijoOAscendiente in DiagramContainer1.AllNodes)
                         {
-                            DiagramNode hijoOAscendiente = (DiagramNode)otherNode;
-
                             if (ocNode.ParentOfIds.Count == 0)
                             {
                             }
                             else
                             {
-                                if (hijoOAscendiente.NodeID == (ocNode.ParentOfIds[0]))
+                                if (hijoOAscendiente.NodeID == ocNode.ParentOfIds[0])
                                     padre = hijoOAscendiente;
                             }
-                            if (hijoOAscendiente.NodeID == (ocNode.NodeID))
+                            if (hijoOAscendiente.NodeID == ocNode.NodeID)
                                 nodo = hijoOAscendiente;
 
                             if (ocNode.ChildOfIds.Count == 0)
@@ -378,7 +371,7 @@ namespace GesWork.actividades
                             }
                             else
                             {
-                                if (hijoOAscendiente.NodeID == (ocNode.ChildOfIds[0]))
+                                if (hijoOAscendiente.NodeID == ocNode.ChildOfIds[0])
                                     hijo = hijoOAscendiente;
                             }
                         }
@@ -407,16 +400,15 @@ namespace GesWork.actividades
                 else
                 {
                     string ascendiente = null;
-                    if (ocNode.NodeID == (idNodo))
+                    if (ocNode.NodeID == idNodo)
                     {
                         if (ocNode.ChildOfIds.Count != 0)
                             ascendiente = ocNode.ChildOfIds[0];
                         ocd = ocNode;
                     }
 
-                    foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                    foreach (DiagramNode hijoOAscendiente in DiagramContainer1.AllNodes)
                     {
-                        DiagramNode hijoOAscendiente = (DiagramNode)otherNode;
                         if (hijoOAscendiente.NodeID == ascendiente)
                         {
                             hijoOAscendiente.ParentOfIds.Clear();
@@ -436,14 +428,11 @@ namespace GesWork.actividades
 
         private void actualizaCarpetas(DiagramContainer cont)
         {
-            int i;
-
             foreach (DiagramNode f in cont.AllNodes)
             {
                 if (f.ImageUrl.Contains("carpetaError"))
                 {
-                    i = f.ChildOfIds.Count;
-                    if (i == 0)
+                    if (f.ChildOfIds.Count == 0)
                         f.ImageUrl = "../images/activityError.png";
                     else
                         f.ImageUrl = "../images/activityErrorFlecha.png";
@@ -451,8 +440,7 @@ namespace GesWork.actividades
                 }
                 else
                 {
-                    i = f.ChildOfIds.Count;
-                    if (i == 0)
+                    if (f.ChildOfIds.Count == 0)
                         f.ImageUrl = "../images/activity.png";
                     else
                         f.ImageUrl = "../images/activityflecha.png";
@@ -488,31 +476,29 @@ namespace GesWork.actividades
 
                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                    if (ocNode2.NodeID == idNodo)
+                    if (ocNode.NodeID == idNodo)
                     {
-                        ocd2 = ocNode2;
-                        if (ocNode2.ChildOfIds.Count > 0)
+                        ocd2 = ocNode;
+                        if (ocNode.ChildOfIds.Count > 0)
                         {
-                            padreDeNuevoNodo = ocNode2.ChildOfIds[0];
+                            padreDeNuevoNodo = ocNode.ChildOfIds[0];
                         }
-                        if (ocNode2.ParentOfIds.Count > 0)
+                        if (ocNode.ParentOfIds.Count > 0)
                         {
-                            hijoDeNuevoNodo = ocNode2.ParentOfIds[0];
+                            hijoDeNuevoNodo = ocNode.ParentOfIds[0];
                         }
                         break;
                     }
                 }
                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                    if (ocNode2.NodeID == padreDeNuevoNodo)
+                    if (ocNode.NodeID == padreDeNuevoNodo)
                     {
-                        ocd = ocNode2;
+                        ocd = ocNode;
                     }
-                    if (ocNode2.NodeID == hijoDeNuevoNodo)
+                    if (ocNode.NodeID == hijoDeNuevoNodo)
                     {
-                        hijo = ocNode2;
+                        hijo = ocNode;
                     }
                 }
 
@@ -544,9 +530,8 @@ namespace GesWork.actividades
                     }
                 }
 
-                foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                foreach (DiagramNode padre2 in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode padre2 = (DiagramNode)otherNode;
                     if (padre2.ChildOfIds.Count == 0)
                     {
                         if (ocd2.ParentOfIds.Count != 0)
@@ -578,39 +563,36 @@ namespace GesWork.actividades
                 string ascendiente = "";
                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                    if (ocNode2.NodeID == idNodo)
+                    if (ocNode.NodeID == idNodo)
                     {
-                        ocd2 = ocNode2;
-                        if (ocNode2.ChildOfIds.Count > 0)
+                        ocd2 = ocNode;
+                        if (ocNode.ChildOfIds.Count > 0)
                         {
-                            padreDeNuevoNodo = ocNode2.ChildOfIds[0];
+                            padreDeNuevoNodo = ocNode.ChildOfIds[0];
                         }
-                        if (ocNode2.ParentOfIds.Count > 0)
+                        if (ocNode.ParentOfIds.Count > 0)
                         {
-                            hijoDeNuevoNodo = ocNode2.ParentOfIds[0];
+                            hijoDeNuevoNodo = ocNode.ParentOfIds[0];
                         }
                         break;
                     }
                 }
                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                    if (ocNode2.NodeID == padreDeNuevoNodo)
+                    if (ocNode.NodeID == padreDeNuevoNodo)
                     {
-                        ocd = ocNode2;
+                        ocd = ocNode;
                     }
-                    if (ocNode2.NodeID == hijoDeNuevoNodo)
+                    if (ocNode.NodeID == hijoDeNuevoNodo)
                     {
-                        hijo = ocNode2;
+                        hijo = ocNode;
                     }
                 }
                 DiagramNode nodoFinal = null;
                 string idNodoFinal = "";
                 // buscar hijo del nodo final....
-                foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                foreach (DiagramNode padre2 in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode padre2 = (DiagramNode)otherNode;
                     if (padre2.ChildOfIds.Count == 0)
                     {
                         if (padre2.NodeID == idNodo)
@@ -624,9 +606,8 @@ namespace GesWork.actividades
                 if (idNodoFinal != "")
                 {
                     // ahora se saca el nodo final...
-                    foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
+                    foreach (DiagramNode padre2 in DiagramContainer1.AllNodes)
                     {
-                        DiagramNode padre2 = (DiagramNode)ocNode;
                         if (padre2.NodeID == idNodoFinal)
                         {
                             nodoFinal = padre2;
@@ -674,9 +655,8 @@ namespace GesWork.actividades
                     {
                         nuevonodoFinal = ascendiente;
                     }
-                    foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                    foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                     {
-                        DiagramNode ocNode = (DiagramNode)otherNode;
                         if (ocNode.NodeID == ascendiente)
                         {
                             if (ocNode.ParentOfIds.Count != 0)
@@ -690,12 +670,11 @@ namespace GesWork.actividades
                     }
                 }
                 DiagramNode nodonuevo = null;
-                foreach (DiagramNode otherNode in DiagramContainer1.AllNodes)
+                foreach (DiagramNode padre2 in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode padre2 = (DiagramNode)otherNode;
-                    if (padre2.NodeID == (ascendiente))
+                    if (padre2.NodeID == ascendiente)
                         padre = padre2;
-                    if (padre2.NodeID == (nuevonodoFinal))
+                    if (padre2.NodeID == nuevonodoFinal)
                         nodonuevo = padre2;
                 }
 
@@ -841,7 +820,7 @@ namespace GesWork.actividades
             {
                 res = res.Substring(0, 55);
             }
-            return (res);
+            return res;
         }
 
         protected void FakeRefreshButton_Click(object sender, EventArgs e)
@@ -866,10 +845,9 @@ namespace GesWork.actividades
                 DiagramNode nodo = null;
                 foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                 {
-                    DiagramNode ocNode2 = (DiagramNode)ocNode;
-                    if (ocNode2.ChildOfIds.Count == 0)
+                    if (ocNode.ChildOfIds.Count == 0)
                     {
-                        nodo = ocNode2;
+                        nodo = ocNode;
                     }
                 }
                 if (nodo != null)
@@ -884,18 +862,17 @@ namespace GesWork.actividades
                 {
                     foreach (DiagramNode ocNode in DiagramContainer1.AllNodes)
                     {
-                        DiagramNode ocNode2 = (DiagramNode)ocNode;
-                        if (ocNode2.ChildOfIds.Count > 0)
+                        if (ocNode.ChildOfIds.Count > 0)
                         {
-                            if (ocNode2.ChildOfIds[0] == nodo.NodeID)
+                            if (ocNode.ChildOfIds[0] == nodo.NodeID)
                             {
                                 if (cont % 5 != 0)
                                 {
                                     nuevaX += frecuenciaX;
                                 }
-                                ocNode2.YPos = nuevaY;
-                                ocNode2.XPos = nuevaX;
-                                nodo = ocNode2;
+                                ocNode.YPos = nuevaY;
+                                ocNode.XPos = nuevaX;
+                                nodo = ocNode;
                                 cont++;
                                 if (cont % 5 == 0)
                                 {
@@ -910,10 +887,7 @@ namespace GesWork.actividades
                 while (nodo.ParentOfIds.Count > 0);
             }
 
-            StringBuilder sb = new StringBuilder();
-            sb.Append("r.click();");
-
-            ScriptManager.RegisterStartupScript(this, GetType(), "refrescoEliminarHistorial", sb.ToString(), true);
+            ScriptManager.RegisterStartupScript(this, GetType(), "refrescoEliminarHistorial", "r.click();", true);
         }
     }
 }
