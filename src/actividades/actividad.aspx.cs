@@ -121,7 +121,7 @@ namespace GesWork.maestros {
                 oDA.Fill(oDs, "Activity");
 
                 foreach (DataRow dr in oDs.Tables["Activity"].Rows) {
-                    ((LinkButton)FormView1.FindControl("ACC_IDParentActivityLabel")).Text = dr["subject"].ToString(); ;
+                    ((LinkButton)FormView1.FindControl("ACC_IDParentActivityLabel")).Text = dr["subject"].ToString();
                 }
                 oDA.Dispose();
                 oDs.Dispose();

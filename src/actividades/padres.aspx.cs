@@ -279,7 +279,7 @@ namespace GesWork.actividades
         private string getActivityType(string nodoID)
         {
             SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["gesworkConnectionString"].ConnectionString);
-            SqlDataAdapter da = new SqlDataAdapter("Select [OwneRByType] FROM Activity where id = @id", conn);
+            SqlDataAdapter da = new SqlDataAdapter("Select [OwnerByType] FROM Activity where id = @id", conn);
             da.SelectCommand.Parameters.AddWithValue("@id", (object)nodoID ?? DBNull.Value);
             DataSet ds = new DataSet();
             da.Fill(ds, "Activity");
