@@ -813,7 +813,7 @@ namespace GesWork.actividades
         public static String NormalizarSinAcentos(string textoOriginal)
         {
             String textoNormalizado = textoOriginal.Normalize(NormalizationForm.FormD);
-            Regex rx = new Regex("[^a-no-zA-NO-Z0-9? _\\-\\.]");
+            Regex rx = new Regex("[^a-zA-Z0-9? _\\-\\.]");
             String res = rx.Replace(textoNormalizado, "");
 
             if (res.Length > 55)
